@@ -75,14 +75,13 @@ public class GameManager : MonoBehaviour
 
     public void healthChanged(){
         int h = vampire.GetComponent<Health>().getCurrentHealth();
-        // Clamping h only affects this local; the text below still shows the raw value, which can
-        // be negative.
+        // The HUD shows h, clamped so that it never reads below 0.
         if(h <= 0){
             h = 0;
             Debug.Log("gameover health");
             gameOver();
         }
-        healthText.text = "Health: " + vampire.GetComponent<Health>().getCurrentHealth().ToString();
+        healthText.text = "Health: " + h.ToString();
     }
 
     public void riskChanged(){
