@@ -12,7 +12,7 @@ using UnityEngine.UI;
 
 static class Program
 {
-    static readonly Dictionary<ConsoleKey, string> arrows = new Dictionary<ConsoleKey, string>
+    static readonly Dictionary<ConsoleKey, string> namedKeys = new Dictionary<ConsoleKey, string>
     {
         [ConsoleKey.UpArrow] = "up", [ConsoleKey.DownArrow] = "down",
         [ConsoleKey.LeftArrow] = "left", [ConsoleKey.RightArrow] = "right", [ConsoleKey.Spacebar] = "space",
@@ -50,7 +50,7 @@ static class Program
     /// <summary>A terminal sends no lone Shift, so a capital letter also presses it.</summary>
     static IEnumerable<string> Keys(ConsoleKeyInfo typed)
     {
-        if (arrows.TryGetValue(typed.Key, out var name)) yield return name;
+        if (namedKeys.TryGetValue(typed.Key, out var name)) yield return name;
         else if (char.IsLetterOrDigit(typed.KeyChar))
         {
             if (char.IsUpper(typed.KeyChar)) yield return "left shift";
