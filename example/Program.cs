@@ -68,8 +68,8 @@ static class Program
         if (camera != null)
         {
             var cells = new Dictionary<(int, int), SpriteRenderer>();
-            foreach (var o in live.Where(o => o.GetComponent<SpriteRenderer>() != null))
-                cells[(Cell(o.transform.position.x), Cell(o.transform.position.y))] = o.GetComponent<SpriteRenderer>();
+            foreach (var s in live.Select(o => o.GetComponent<SpriteRenderer>()).Where(s => s != null))
+                cells[(Cell(s.transform.position.x), Cell(s.transform.position.y))] = s;
             int cx = Cell(camera.transform.position.x), cy = Cell(camera.transform.position.y);
             for (int y = cy + 7; y >= cy - 7; y--)
             {

@@ -75,7 +75,7 @@ namespace UnityEngine
 
         static void Load()
         {
-            foreach (var o in objects.ToArray()) Kill(o);
+            foreach (var o in objects.Where(o => o.transform.parent == null).ToList()) Kill(o);
             routines.Clear();
             dying.Clear();
             touching.Clear();
