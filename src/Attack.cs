@@ -40,11 +40,12 @@ public class Attack : MonoBehaviour
     }
 
     /// <summary>
-    /// Cooldown runs on scaled time, so it stays frozen while the game is paused.
+    /// Cooldown runs on scaled time, so it stays frozen while the game is paused; after game over
+    /// attacking stays off.
     /// </summary>
     IEnumerator waitAttack(){
         canAttack = false;
         yield return new WaitForSeconds(postAttackInterval);
-        canAttack = true;
+        canAttack = !GameManager.gm || !GameManager.gm.gameEnd;
     }
 }

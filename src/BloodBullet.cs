@@ -71,10 +71,10 @@ public class BloodBullet : MonoBehaviour
             Vector3 pos = other.gameObject.transform.position;
             Destroy(other.gameObject);
             Destroy(gameObject);
-            // Destroy is deferred to the end of the frame, so this block still runs and the sound
-            // can start.
+            // Destroy is deferred to the end of the frame, so this block still runs; the sound
+            // plays at the target's spot, apart from this object, so its end does not cut it off.
             if(gameObject.tag == "BloodBullet"){
-                source.PlayOneShot(teleport , 1f);
+                AudioSource.PlayClipAtPoint(teleport , pos , 1f);
                 if (GameManager.gm){
                     GameManager.gm.vampire.transform.position = pos;
                 }else{

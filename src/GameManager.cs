@@ -65,6 +65,8 @@ public class GameManager : MonoBehaviour
         }
 
         if (Input.GetKeyDown("q")){
+            // The pause ends with the level, so the intro and tutorial run on.
+            Time.timeScale = 1;
             SceneManager.LoadScene("Intro" , LoadSceneMode.Single);
         }
         // Key 1 toggles invincibility, which makes Health.changeHealth ignore every change.

@@ -396,6 +396,9 @@ public class GameTests
         Run(6);
         Assert.NotEqual(health, Health.currentHealth);
         Assert.NotEqual(count, GameManager.gm.room.transform.childCount);
+        Press("p");
+        Press("q");
+        Assert.Equal(("Intro", 1f), (Scene, Time.timeScale));
     }
 
     [Fact]

@@ -234,6 +234,9 @@ namespace UnityEngine
 
         public void PlayOneShot(AudioClip clip, float volumeScale) => Sound("play", clip);
 
+        /// <summary>A sound of its own at a place, which no object's end cuts off.</summary>
+        public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume) => Sound("play", clip);
+
         static void Sound(string what, AudioClip clip) => Debug.Log("sound: " + what + " " + clip?.name);
     }
 
