@@ -43,7 +43,7 @@ public class Health : MonoBehaviour
         }
 
         // Between 30 and 45 seconds nothing here changes, so the 4 second rate simply persists.
-        if (Time.timeSinceLevelLoad >= 15f && Time.timeSinceLevelLoad < 30f){
+        if (Time.timeSinceLevelLoad >= diffIncreaseTime && Time.timeSinceLevelLoad < 30f){
             dropHealthTime = 4f;
         }
         if (Time.timeSinceLevelLoad >= 45f && Time.timeSinceLevelLoad < 60f){
