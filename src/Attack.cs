@@ -23,8 +23,8 @@ public class Attack : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // Both keys are checked in the same frame against canAttack, so pressing z and x together
-        // fires both before the cooldown starts.
+        // waitAttack clears canAttack before it first yields, so pressing z and x together fires
+        // only the blood track.
         if (Input.GetKeyDown("z") && canAttack){
             Debug.Log("attack blood track");
             Instantiate(bloodBulletPrefab, transform.position, Quaternion.identity);

@@ -26,8 +26,7 @@ public class GameManager : MonoBehaviour
     private AudioSource source;
 
     void Awake() {
-        // A newer instance replaces the old one's object and takes over gm, so the latest scene's
-        // manager wins.
+        // A newer instance destroys its own object, yet still takes over gm.
         if (gm == null){
             gm = this;
         }
